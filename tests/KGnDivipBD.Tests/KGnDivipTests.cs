@@ -38,6 +38,23 @@ namespace KGnDivipBD.Tests
             Assert.Equal(0, component.ProgramLogin(new object[] { "ana" }, out output, out error));
         }
 
+        /// <summary>What the stand-in server printed while the call ran.</summary>
+        private static string Served(Action call)
+        {
+            TextWriter console = Console.Out;
+            StringWriter served = new StringWriter();
+            Console.SetOut(served);
+            try
+            {
+                call();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return served.ToString();
+        }
+
         private void RestartServer()
         {
             host.Close();
@@ -72,18 +89,7 @@ namespace KGnDivipBD.Tests
         public void ActualizarSalidasReachesTheServer()
         {
             Login();
-            TextWriter console = Console.Out;
-            StringWriter served = new StringWriter();
-            Console.SetOut(served);
-            try
-            {
-                component.ActualizarSalidas("PROG01");
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Contains("ActualizarSalidas PROG01", served.ToString());
+            Assert.Contains("ActualizarSalidas PROG01", Served(() => component.ActualizarSalidas("PROG01")));
         }
 
         [Fact]
@@ -98,7 +104,9 @@ namespace KGnDivipBD.Tests
         public void GenerarRMTReturnsTheServerCode()
         {
             Login();
-            Assert.Equal(0, component.GenerarRMT(new object[] { "RMT01" }));
+            int code = 1;
+            Assert.Contains("GenerarRMT RMT01", Served(() => code = component.GenerarRMT(new object[] { "RMT01" })));
+            Assert.Equal(0, code);
         }
 
         [Fact]
