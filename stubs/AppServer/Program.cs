@@ -26,8 +26,8 @@ namespace AppServer
         }
 
         /// <summary>
-        /// Mono's serializer sends no object[] where the contract declares object, so the answers
-        /// of those operations go as one text.
+        /// Writes a value as text, arrays in braces, for the printed lines and for the answers of
+        /// operations that declare object: Mono's serializer sends no object[] there.
         /// </summary>
         private static string Text(object value)
         {
