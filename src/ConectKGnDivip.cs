@@ -146,14 +146,11 @@ namespace KGnDivipBD
                 if (rt == null) return DBNull.Value;
                 else return rt;
             }
-            catch (TimeoutException)
+            catch (TimeoutException te)
             {
-                // TimeoutException does not derive from CommunicationException, so it needs its
-                // own reconnect-and-retry branch.
-                InicializaServer();
-                object rt = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (rt == null) return DBNull.Value;
-                else return rt;
+                // The server may have applied the delta before the timeout, so it is not sent
+                // again: the caller sees the type name followed by the inactivity text.
+                throw new System.Runtime.InteropServices.COMException(te.GetType().FullName + Message);
             }
             catch (Exception e)
             {
@@ -620,17 +617,10 @@ namespace KGnDivipBD
                 pDataOUT = rt;
                 return codError;
             }
-            catch (TimeoutException)
+            catch (TimeoutException te)
             {
-                //reintenta la operacion
-                InicializaServer();
-                
-                // intenta reestalblecer la operacion
-                object[] fb = (object[])pDataIN;
-                object[] rt;
-                int codError = com.EjecutarSQL(fb, out rt, out pStError);
-                pDataOUT = rt;
-                return codError;
+                // The server may have run the statement before the timeout, so it is not run again.
+                throw new System.Runtime.InteropServices.COMException(te.GetType().FullName + "  " + Message);
             }
             catch (Exception e)
             {

@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
+using System.Threading;
 using Xunit;
 
 namespace KGnDivipBD.Tests
@@ -39,10 +41,10 @@ namespace KGnDivipBD.Tests
         }
 
         /// <summary>What the stand-in server printed while the call ran.</summary>
-        private static string Served(Action call)
+        private static string Served(Action call, StringWriter served = null)
         {
             TextWriter console = Console.Out;
-            StringWriter served = new StringWriter();
+            served = served ?? new StringWriter();
             Console.SetOut(served);
             try
             {
@@ -53,6 +55,16 @@ namespace KGnDivipBD.Tests
                 Console.SetOut(console);
             }
             return served.ToString();
+        }
+
+        /// <summary>Holds up the stand-in server for two seconds before each line it prints.</summary>
+        private class SlowServer : StringWriter
+        {
+            public override void WriteLine(string value)
+            {
+                Thread.Sleep(2000);
+                base.WriteLine(value);
+            }
         }
 
         private void RestartServer()
@@ -165,9 +177,6 @@ namespace KGnDivipBD.Tests
         {
             Login();
             RestartServer();
-            Assert.Equal(0, component.EjecutarSQL(new object[] { "SELECT 1" }, out output, out error));
-            Assert.Equal(new object[] { "ana", "", "SELECT 1" }, output);
-            RestartServer();
             int records;
             object parameters = 5;
             Assert.Equal("{ana  proveedor 10 0 SELECT 2 {5} propietario}",
@@ -182,8 +191,29 @@ namespace KGnDivipBD.Tests
         {
             Assert.Equal(1, component.ProgramLogin(new object[] { "" }, out output, out error));
             RestartServer();
-            COMException e = Assert.Throws<COMException>(() => component.EjecutarSQL(new object[] { "SELECT 1" }, out output, out error));
+            int records;
+            object parameters = 5;
+            COMException e = Assert.Throws<COMException>(() => component.AS_GetRecords("proveedor", 10, out records, 0, "SELECT 2", ref parameters, ref ownerData));
             Assert.Equal("Usuario vacio: ingreso rechazado", e.Message);
+        }
+
+        [Fact]
+        public void TimedOutChangesAreReportedNotSentAgain()
+        {
+            int errors;
+            Action[] changes = { () => component.EjecutarSQL(new object[] { "INSERT 1" }, out output, out error),
+                () => component.AS_ApplyUpdates("proveedor", "cambios", 0, out errors, ref ownerData) };
+            foreach (Action change in changes)
+            {
+                Login();
+                FieldInfo channel = typeof(KGnDivip).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
+                ((IContextChannel)channel.GetValue(component)).OperationTimeout = TimeSpan.FromSeconds(1);
+                COMException e = null;
+                Served(() => e = Assert.Throws<COMException>(change), new SlowServer());
+                Assert.StartsWith("System.TimeoutException", e.Message);
+                Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", e.Message);
+                component.Set_Appserver("127.0.0.1", port.ToString());
+            }
         }
 
         [Fact]
