@@ -203,10 +203,10 @@ namespace KGnDivipBD.Tests
             int errors;
             Action[] changes = { () => component.EjecutarSQL(new object[] { "INSERT 1" }, out output, out error),
                 () => component.AS_ApplyUpdates("proveedor", "cambios", 0, out errors, ref ownerData) };
+            FieldInfo channel = typeof(KGnDivip).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
             foreach (Action change in changes)
             {
                 Login();
-                FieldInfo channel = typeof(KGnDivip).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
                 ((IContextChannel)channel.GetValue(component)).OperationTimeout = TimeSpan.FromSeconds(1);
                 COMException e = null;
                 Served(() => e = Assert.Throws<COMException>(change), new SlowServer());
