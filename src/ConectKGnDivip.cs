@@ -64,8 +64,8 @@ namespace KGnDivipBD
         /// </summary>
         private object g_data_out;
         private string g_Txterror;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
 
         /// <summary>
         /// The service contract requires a session, so a new channel starts without the server-side
@@ -77,7 +77,7 @@ namespace KGnDivipBD
         {
 
             // restablece los datos del host
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
             
             // ingresa el programa
             int i = ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
@@ -99,10 +99,10 @@ namespace KGnDivipBD
 
             // guarda los valores en variables por si la 
             // conecion se cae volver a tratar de conectar
-            g_valueA = valueA;
+            g_host = valueA;
             // Both values are saved before the channel is built, so a reconnect can replay them
             // even if this first channel creation throws.
-            g_valueB = valueB;
+            g_port = valueB;
 
             // realiza la conexion dinamica
             com = new KactusDiscovery.ServiceWrapper<ServiceReference.IKGnDivipWCF>(valueA, valueB).Channel;
