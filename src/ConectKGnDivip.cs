@@ -177,11 +177,11 @@ namespace KGnDivipBD
 
             try
             {
-                object rt1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref fb, ref OwnerData);
+                object rt = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref fb, ref OwnerData);
                 // The caller always gets an empty string back in Params, not the array the server
                 // returned.
                 Params = "";
-                return rt1;
+                return rt;
             }
             catch (FaultException fe)
             {
@@ -450,8 +450,7 @@ namespace KGnDivipBD
         {
             try
             {
-                DateTime fsis = com.BuscarFechaServidor();
-                return fsis;
+                return com.BuscarFechaServidor();
             }
             catch (FaultException fe)
             {
@@ -536,8 +535,7 @@ namespace KGnDivipBD
                 object[] fb = (object[])pDataIN;
                 //uso de salida externa
                 //sin parametros de salida
-                int codError = com.GenerarRMT(fb);
-                return codError;
+                return com.GenerarRMT(fb);
 
             }
             catch (FaultException fe)
